@@ -1,7 +1,7 @@
 // Stand-in for the remote performance test service, which cannot be had here. Listens on
 // 127.0.0.1 at the port of src/App.config, runs each call of a client on its own
-// IPerformanceTestService, answers the calls that wait ("call") with their result, and prints on disconnect how
-// many calls that client made. The line protocol is that of stubs/IOCTalk.
+// IPerformanceTestService, answers the calls that wait ("call") with their result, and prints
+// on disconnect how many calls that client made. The line protocol is that of stubs/IOCTalk.
 using System.Globalization;
 using System.Net;
 using System.Net.Sockets;

@@ -2,12 +2,7 @@ namespace SampleCommunicationClient.Implementation.ViewModel
 {
     public class ClientViewModel
     {
-        private static readonly ClientViewModel instance = new ClientViewModel();
-
-        public static ClientViewModel Instance
-        {
-            get { return instance; }
-        }
+        public static ClientViewModel Instance { get; } = new ClientViewModel();
 
         /// <summary>
         /// The session that the communication layer created; it holds the remote services.
