@@ -26,13 +26,18 @@ namespace SampleCommunicationClient
 
         private void ButtonStart_Click(object sender, RoutedEventArgs e)
         {
-            // Blocks a second start while the worker thread reads the fields below; only
-            // OnPerfTestFinished enables the window again.
+            // Blocks a second start while the worker thread reads the fields below; an invalid
+            // count, OnPerfTestFinished or DisplayError enables the window again.
             this.IsEnabled = false;
 
             // Inputs are copied into fields here, so the worker thread never reads the controls,
             // which belong to the UI thread.
-            remoteInvokeCount = int.Parse(TextBoxRemoteInvokeCount.Text);
+            if (!int.TryParse(TextBoxRemoteInvokeCount.Text, out remoteInvokeCount))
+            {
+                LabelResultInfo.Content = "Invalid remote invoke count";
+                this.IsEnabled = true;
+                return;
+            }
             // IsChecked is a nullable bool; when it is null the previous value of isAsyncTest is
             // kept.
             if (CheckBoxAsyncCall.IsChecked != null)
@@ -130,6 +135,7 @@ namespace SampleCommunicationClient
             // check access to continue in the ui thread
             if (this.Dispatcher.CheckAccess() == true)
             {
+                this.IsEnabled = true;
                 LabelResultInfo.Content = error;
             }
             else
