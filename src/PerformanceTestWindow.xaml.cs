@@ -26,16 +26,15 @@ namespace SampleCommunicationClient
 
         private void ButtonStart_Click(object sender, RoutedEventArgs e)
         {
-            // Blocks a second start while the worker thread reads the fields below; an invalid
-            // count, OnPerfTestFinished or DisplayError enables the window again.
+            // Blocks a second start while the worker thread reads the fields below;
+            // OnPerfTestFinished or DisplayError enables the window again.
             this.IsEnabled = false;
 
             // Inputs are copied into fields here, so the worker thread never reads the controls,
             // which belong to the UI thread.
             if (!int.TryParse(TextBoxRemoteInvokeCount.Text, out remoteInvokeCount))
             {
-                LabelResultInfo.Content = "Invalid remote invoke count";
-                this.IsEnabled = true;
+                DisplayError("Invalid remote invoke count");
                 return;
             }
             // IsChecked is a nullable bool; when it is null the previous value of isAsyncTest is
