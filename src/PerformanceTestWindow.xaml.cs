@@ -55,7 +55,7 @@ namespace SampleCommunicationClient
             {
                 // get the divided performance test service, which is registered at the IOCTalk infrastructure.
                 // The communication layer will dispatch the method call to the server.
-                IPerformanceTestService testService = SampleCommunicationClient.Implementation.ViewModel.ClientViewModel.Instance.ClientSession.PerformanceTestService;
+                IPerformanceTestService testService = ClientViewModel.Instance.ClientSession.PerformanceTestService;
 
                 // start the performance test
                 Stopwatch stopWatch = Stopwatch.StartNew();
