@@ -66,14 +66,14 @@ namespace SampleCommunicationClient
                 {
                     for (int i = 0; i < remoteInvokeCount; i++)
                     {
-                        testService.OnPerformanceTestAsync((long)i);
+                        testService.OnPerformanceTestAsync(i);
                     }
                 }
                 else
                 {
                     for (int i = 0; i < remoteInvokeCount; i++)
                     {
-                        testService.OnPerformanceTest((long)i);
+                        testService.OnPerformanceTest(i);
                     }
                 }
 
